@@ -260,7 +260,7 @@ public class GloomTowerManager : MonoBehaviour
         }
 
         bool isFinalLevel = (currentLevel >= allStories.Count - 1);
-        LevelCompleteScreen.Instance.Show(currentStory.finalRevealText, currentLevel, isFinalLevel);
+        EndingScreen.Instance.ShowEnding(currentStory, currentStory.sentences);
     }
 
     public void TriggerGameOver()
