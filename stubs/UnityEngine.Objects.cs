@@ -91,6 +91,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public bool CompareTag(string t) { return tag == t; }
     }
 

@@ -26,7 +26,7 @@ public class LeaderboardManager : MonoBehaviour
 
     // ------------------------------------------------------------------
     [Header("Server Configuration")]
-    private const string ServerUrl = "https://leaderboard.example";
+    [SerializeField] private string ServerUrl = "https://leaderboard.example";
     private const string SecretKey = "YOUR_SECRET_KEY"; // Must match the server's key
 
     [Header("UI Panels")]
