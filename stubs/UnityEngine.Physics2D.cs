@@ -59,6 +59,7 @@ namespace UnityEngine
                 foreach (Collider2D other in colliders.Where(c => c.gameObject != own.gameObject))
                 {
                     Bounds a = own.bounds, b = other.bounds;
+                    if (b.center.y > a.center.y) continue;
                     if (Math.Abs(a.center.x - b.center.x) >= a.extents.x + b.extents.x) continue;
                     if (Math.Abs(a.center.y - b.center.y) >= a.extents.y + b.extents.y + 0.001f) continue;
                     Vector3 p = own.transform.position;
