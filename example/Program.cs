@@ -98,7 +98,7 @@ public static class Program
             {
                 switch (c)
                 {
-                    case TMP_Text text: line += $" text \"{text.text}\""; break;
+                    case TMP_Text text: line += $" text \"{text.text.Replace("\n", "\\n")}\""; break;
                     case TMP_InputField input: line += $" input \"{input.text}\""; break;
                     case Image image: line += $" alpha {image.color.a.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
                     case Button b: line += b.interactable ? " button" : " button (locked)"; break;

@@ -2,6 +2,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class PlayTests
@@ -51,5 +52,53 @@ public class PlayTests
         Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
         Assert.Equal("THE", Play.One<TMP_Text>("Current Word Text").text);
         Assert.Equal(4f, Words().Single().position.y, 2);
+    }
+
+    [Fact]
+    public void TheDarknessRisesWithEachPlacedSentence()
+    {
+        StartFirstLevel();
+        Assert.Equal(0f, Play.One<Image>("Darkness Overlay").color.a);
+        Play.Run("tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 0.6");
+        float alpha = Play.One<Image>("Darkness Overlay").color.a;
+        Assert.True(alpha > 0f && alpha < 0.85f);
+        Assert.Equal(alpha / 0.85f * 25f, Play.One<ParticleSystem>("Shadow Particles").emission.rateOverTime.constant, 3);
+    }
+
+    [Fact]
+    public void ACompletedLevelUnlocksTheNextRevealsTheStoryAndRestarts()
+    {
+        StartFirstLevel("tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 1");
+        Assert.Equal("COMPLETE!", Play.One<TMP_Text>("Current Word Text").text);
+        Assert.Equal(1, PlayerPrefs.GetInt("HighestLevelUnlocked"));
+        Assert.Empty(Play.All<Button>("Restart"));
+
+        Play.Run("wait 6");
+        Assert.Equal("The lamp died\nA ship came\n\n", Play.One<TMP_Text>("Story Text").text);
+        Assert.Equal("The keeper was the lamp.", Play.One<TMP_Text>("Reveal Text").text);
+        Play.Run("click Restart", "wait 0.1");
+        Assert.Equal("THE", Play.One<TMP_Text>("Current Word Text").text);
+        Assert.Empty(Play.All<Button>("Restart"));
+    }
+
+    [Fact]
+    public void PauseSlowsTimeAndResumeRestoresIt()
+    {
+        StartFirstLevel("click Pause Button");
+        Assert.Equal(0.01f, Time.timeScale);
+        Assert.NotEmpty(Play.All<RectTransform>("Pause Panel"));
+        Play.Run("click Resume");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Play.All<RectTransform>("Pause Panel"));
+    }
+
+    [Fact]
+    public void TheMenuButtonLoadsTheLevelListWithAProgressBar()
+    {
+        StartFirstLevel("click Menu", "wait 0.1");
+        Assert.Equal(1f, Play.One<Slider>("Progress").value);
+        Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
+        Play.Run("wait 0.5");
+        Assert.Equal("LevelSelectScene", SceneManager.GetActiveScene().name);
     }
 }

@@ -16,4 +16,11 @@ public class ScoreTests
         Assert.Equal(0, PlayerPrefs.GetInt("PlayerTotalScore"));
         Assert.Equal(0, SecureScoreManager.GetScore());
     }
+
+    [Fact]
+    public void EachDroppedWordScoresOne()
+    {
+        Play.Start("wait 0.1", "click The Lighthouse", "wait 1", "tap", "wait 0.6", "tap", "wait 0.6", "tap", "wait 0.6");
+        Assert.Equal(3, SecureScoreManager.GetScore());
+    }
 }

@@ -158,6 +158,7 @@ public class GloomTowerManager : MonoBehaviour
 
     private void StartNewSentence()
     {
+        AtmosphereController.Instance?.UpdateProgress((float)currentSentenceIndex / currentStory.sentences.Count);
         if (currentSentenceIndex >= currentStory.sentences.Count)
         {
             ShowLevelComplete();
@@ -232,6 +233,7 @@ public class GloomTowerManager : MonoBehaviour
         if (currentFallingWord == null) return;
 
         currentFallingWord.GetComponent<WordBlock>()?.Drop();
+        SecureScoreManager.AddScore(1);
         if (this.CameraShaker != null)
         {
             this.CameraShaker.Shake(0.15f, 0.1f, 20f);
