@@ -265,7 +265,7 @@ public class LeaderboardManager : MonoBehaviour
     {
         submitScoreButton.interactable = interactable;
         refreshButton.interactable = interactable;
-        statusText.text = status;
+        if (!interactable || status != "") statusText.text = status;
 
         // Also check the score outside of the coroutine to prevent re-submission of same score
         if (interactable)
