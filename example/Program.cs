@@ -88,27 +88,33 @@ public static class Program
     {
         Console.WriteLine($"scene: {SceneManager.GetActiveScene().name}, time scale: {Time.timeScale.ToString(CultureInfo.InvariantCulture)}");
         Console.WriteLine("prefs: " + string.Join(", ", EngineHost.Prefs.Select(p => $"{p.Key}={p.Value}")));
-        foreach (GameObject go in EngineHost.Live())
+        foreach (GameObject go in EngineHost.Live().Where(g => g.transform.parent == null)) Show(go, go.name);
+    }
+
+    /// <summary>A line for an active object, then its active children in their order.</summary>
+    private static void Show(GameObject go, string path)
+    {
+        string line = path + " " + (go.transform is RectTransform rect ? $"at {rect.anchoredPosition} size {rect.rect.size}" : $"at {go.transform.position}");
+        if (go.transform.eulerAngles.z != 0) line += $" rotation {go.transform.eulerAngles.z.ToString("0.#", CultureInfo.InvariantCulture)}";
+        foreach (Component c in go.GetComponents<Component>())
         {
-            string path = go.name;
-            for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-            string line = path + " " + (go.transform is RectTransform rect ? $"at {rect.anchoredPosition} size {rect.rect.size}" : $"at {go.transform.position}");
-            if (go.transform.eulerAngles.z != 0) line += $" rotation {go.transform.eulerAngles.z.ToString("0.#", CultureInfo.InvariantCulture)}";
-            foreach (Component c in go.GetComponents<Component>())
+            switch (c)
             {
-                switch (c)
-                {
-                    case TMP_Text text: line += $" text \"{text.text.Replace("\n", "\\n")}\""; break;
-                    case TMP_InputField input: line += $" input \"{input.text}\""; break;
-                    case Image image: line += $" alpha {image.color.a.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
-                    case Button b: line += b.interactable ? " button" : " button (locked)"; break;
-                    case Slider slider: line += $" value {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
-                    case SpriteRenderer sprite: line += $" sprite {sprite.size}"; break;
-                    case ParticleSystem particles: line += $" rate {particles.emission.rateOverTime.constant.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
-                    case GridLayoutGroup grid: line += grid.enabled ? " grid" : " grid (paused)"; break;
-                }
+                case TMP_Text text: line += $" text \"{text.text.Replace("\n", "\\n")}\""; break;
+                case TMP_InputField input: line += $" input \"{input.text}\""; break;
+                case Image image: line += $" alpha {image.color.a.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
+                case Button b: line += b.interactable ? " button" : " button (locked)"; break;
+                case Slider slider: line += $" value {slider.value.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
+                case SpriteRenderer sprite: line += $" sprite {sprite.size}"; break;
+                case AudioSource audio when audio.isPlaying: line += $" playing {audio.clip.name} volume {audio.volume.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
+                case ParticleSystem particles: line += $" rate {particles.emission.rateOverTime.constant.ToString("0.##", CultureInfo.InvariantCulture)}"; break;
+                case GridLayoutGroup grid: line += grid.enabled ? " grid" : " grid (paused)"; break;
             }
-            Console.WriteLine(line);
+        }
+        Console.WriteLine(line);
+        foreach (Transform child in go.transform)
+        {
+            if (child.gameObject.activeInHierarchy) Show(child.gameObject, path + "/" + child.name);
         }
     }
 }

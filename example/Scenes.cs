@@ -27,15 +27,15 @@ public static class Scenes
         CameraObject("Main Camera", 0, "MainCamera");
         RectTransform canvas = Ui("Canvas", null, 0, 0, 1080, 1920);
         canvas.gameObject.AddComponent<Canvas>();
-        Ui("Black Background", canvas, 0, 0, 0, 0).gameObject.AddComponent<InfiniteBlackBackground>();
         RectTransform rotating = Ui("Rotating Background", canvas, 0, 0, 1500, 1500);
         rotating.gameObject.AddComponent<Image>();
         bgmove mover = rotating.gameObject.AddComponent<bgmove>();
         mover.speed = 10;
         mover.BG = rotating.gameObject;
+        Ui("Black Background", canvas, 0, 0, 0, 0).gameObject.AddComponent<InfiniteBlackBackground>();
 
         LevelSelectManager levels = new GameObject("Level Select").AddComponent<LevelSelectManager>();
-        RectTransform list = Ui("LevelList", canvas, 0, 300, 800, 400);
+        RectTransform list = Ui("LevelList", canvas, 0, 300, 800, 200);
         ScrollRect scroll = list.gameObject.AddComponent<ScrollRect>();
         scroll.viewport = Stretch(Ui("Viewport", list, 0, 0, 0, 0));
         scroll.content = Ui("Content", scroll.viewport, 0, 0, 800, 0);
@@ -60,8 +60,8 @@ public static class Scenes
         entryScroll.viewport = Stretch(Ui("Viewport", entries, 0, 0, 0, 0));
         entryScroll.content = Ui("Entry List", entryScroll.viewport, 0, 0, 0, 400);
         GridLayoutGroup grid = entryScroll.content.gameObject.AddComponent<GridLayoutGroup>();
-        grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
-        grid.constraintCount = 5;
+        grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        grid.constraintCount = 2;
         grid.cellSize = new Vector2(300, 60);
         grid.spacing = new Vector2(10, 10);
         grid.padding = new RectOffset { left = 10, right = 10, top = 10, bottom = 10 };
@@ -130,13 +130,14 @@ public static class Scenes
         GameObject voidFloor = World("Void", 0, -10f);
         voidFloor.AddComponent<BoxCollider2D>().size = new Vector2(40f, 1f);
         voidFloor.tag = "Void";
-        SpriteRenderer backdrop = World("Backdrop", 0, 0).AddComponent<SpriteRenderer>();
+        SpriteRenderer backdrop = World("Scenery", 0, 0).AddComponent<SpriteRenderer>();
 
         GameObject managerObject = new GameObject("Game Manager");
         GloomTowerManager manager = managerObject.AddComponent<GloomTowerManager>();
         SmoothBackgroundScroller scroller = managerObject.AddComponent<SmoothBackgroundScroller>();
-        Set(scroller, "targetRectTransforms", new List<RectTransform> { background });
-        Set(scroller, "targetSpriteRenderers", new List<SpriteRenderer> { backdrop });
+        // Each list keeps an empty slot before its target, as the inspector allows.
+        Set(scroller, "targetRectTransforms", new List<RectTransform> { null, background });
+        Set(scroller, "targetSpriteRenderers", new List<SpriteRenderer> { null, backdrop });
         ExampleTextManager effects = new GameObject("Text Effects").AddComponent<ExampleTextManager>();
         effects.pyro = new[] { Named(new TextAnimation(), "pyro rise"), Named(new TextAnimation(), "pyro burst"), Named(new TextAnimation(), "pyro shake") };
         AtmosphereController atmosphere = new GameObject("Atmosphere").AddComponent<AtmosphereController>();

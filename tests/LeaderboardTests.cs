@@ -58,4 +58,20 @@ public class LeaderboardTests
         Assert.Empty(Play.All<RectTransform>("Error Panel"));
         Assert.Single(Play.All<RectTransform>("Leaderboard Panel"));
     }
+
+    [Fact]
+    public void TheEntryListIsAsWideAsItsColumns()
+    {
+        Play.Start("wait 0.1");
+        SecureScoreManager.SetScore(3);
+        Play.Run("type NameInput Alice", "click Save Name", "wait 0.1", "click Submit Score", "wait 2.1");
+        RectTransform list = Play.One<RectTransform>("Entry List");
+        Assert.Equal(320f, list.sizeDelta.x);
+
+        PlayerPrefs.SetString("PlayerName", "Bob");
+        PlayerPrefs.SetInt("LastSubmittedScore", -1);
+        Play.Run("click Refresh", "wait 0.1", "click Submit Score", "wait 2.1");
+        Assert.Equal(2, Play.All<RectTransform>("Entry(Clone)").Length);
+        Assert.Equal(630f, list.sizeDelta.x);
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -54,5 +55,33 @@ public class LevelSelectTests
         Assert.Equal("SampleScene", SceneManager.GetActiveScene().name);
         Assert.Equal(0, PlayerPrefs.GetInt("LevelToLoad", -1));
         Assert.Equal("The Lighthouse", Play.One<TMP_Text>("Level Text").text);
+    }
+
+    [Fact]
+    public void AfterADragTheListSnapsToTheNearestLevelAndTheFadeClears()
+    {
+        Play.Start("wait 0.1", "drag LevelList 200", "wait 1");
+        Assert.Equal(245f, Play.One<ScrollRect>("LevelList").content.anchoredPosition.y, 1);
+        Play.Run("wait 1");
+        Assert.Equal(0f, Play.One<Image>("Fade").color.a);
+    }
+
+    [Fact]
+    public void TheLinkPrintsTheGamesPageAndQuitEndsTheRun()
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetIn(new StringReader("wait 0.1\nclick Link\nclick Quit\nshow\n"));
+        Console.SetOut(output);
+        try
+        {
+            Program.Main();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("OpenURL: https://tower-game.example", output.ToString());
+        Assert.DoesNotContain("scene:", output.ToString());
     }
 }

@@ -101,4 +101,22 @@ public class PlayTests
         Play.Run("wait 0.5");
         Assert.Equal("LevelSelectScene", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void ADropStepsTheBackgroundsDownEvenAfterAnEmptySlot()
+    {
+        string output = StartFirstLevel("tap", "wait 2");
+        Assert.DoesNotContain("Exception", output);
+        Assert.Equal(-100f, Play.One<RectTransform>("Background").anchoredPosition.y, 0);
+        Assert.Equal(-2f, Play.One<Transform>("Scenery").position.y, 1);
+    }
+
+    [Fact]
+    public void AWordsBackdropFollowsItsTextSize()
+    {
+        StartFirstLevel("wait 0.1");
+        TextMeshPro text = Play.One<TextMeshPro>("Text");
+        Assert.Equal(text.GetRenderedValues(false).x * 1.1f, Play.One<SpriteRenderer>("Backdrop").size.x, 3);
+        Assert.Equal(text.GetRenderedValues(false).y * 1.1f, Play.One<SpriteRenderer>("Backdrop").size.y, 3);
+    }
 }

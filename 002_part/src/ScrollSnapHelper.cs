@@ -72,7 +72,7 @@ public class ScrollSnapHelper : MonoBehaviour, IEndDragHandler
             _isSnapping = false;
             yield break;
         }
-        float targetNormalizedPos = Mathf.Clamp01(targetPosition / scrollableHeight);
+        float targetNormalizedPos = Mathf.Clamp01(1f - targetPosition / scrollableHeight);
 
         while (Mathf.Abs(_scrollRect.verticalNormalizedPosition - targetNormalizedPos) > 0.001f)
         {

@@ -38,22 +38,14 @@ public class SmoothBackgroundScroller : MonoBehaviour
         {
             foreach (var rectTransform in targetRectTransforms)
             {
-                if (rectTransform != null)
-                {
-                    // Null entries are skipped here but still counted in Update, so a null before
-                    // a valid entry shifts the stored index.
-                    initialUiYPositions.Add(rectTransform.anchoredPosition.y);
-                }
+                initialUiYPositions.Add(rectTransform != null ? rectTransform.anchoredPosition.y : 0f);
             }
         }
         if (targetSpriteRenderers != null && targetSpriteRenderers.Count > 0)
         {
             foreach (var spriteRend in targetSpriteRenderers)
             {
-                if (spriteRend != null)
-                {
-                    initialSpriteYPositions.Add(spriteRend.transform.position.y);
-                }
+                initialSpriteYPositions.Add(spriteRend != null ? spriteRend.transform.position.y : 0f);
             }
         }
     }
