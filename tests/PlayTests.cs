@@ -76,6 +76,7 @@ public class PlayTests
         Play.Run("wait 6");
         Assert.Equal("The lamp died\nA ship came\n\n", Play.One<TMP_Text>("Story Text").text);
         Assert.Equal("The keeper was the lamp.", Play.One<TMP_Text>("Reveal Text").text);
+        Assert.Single(Play.All<Button>("Restart"));
         Play.Run("click Restart", "wait 0.1");
         Assert.Equal("THE", Play.One<TMP_Text>("Current Word Text").text);
         Assert.Empty(Play.All<Button>("Restart"));
