@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using TMPro;
@@ -57,6 +58,15 @@ public class LeaderboardTests
         Play.Run("click Close");
         Assert.Empty(Play.All<RectTransform>("Error Panel"));
         Assert.Single(Play.All<RectTransform>("Leaderboard Panel"));
+
+        string server = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(Path.Combine(server, "get"), "<html>Bad Gateway</html>");
+        Scenes.ServerUrl = server;
+        SceneManager.LoadScene("LevelSelectScene");
+        Play.Run("wait 0.1", "click Close");
+        Assert.Equal("Failed to load scores.", Status());
+        Assert.True(Play.One<Button>("Refresh").interactable);
+        Directory.Delete(server, true);
     }
 
     [Fact]

@@ -64,6 +64,14 @@ public class LevelSelectTests
         Assert.Equal(245f, Play.One<ScrollRect>("LevelList").content.anchoredPosition.y, 1);
         Play.Run("wait 1");
         Assert.Equal(0f, Play.One<Image>("Fade").color.a);
+
+        RectTransform[] buttons = Play.All<RectTransform>("Level Button(Clone)");
+        float firstY = buttons[0].anchoredPosition.y;
+        float height = Play.One<ScrollRect>("LevelList").content.sizeDelta.y;
+        Play.One<WavyVerticalLayoutGroup>("LevelList").RemoveChild(buttons[0].gameObject);
+        Play.Run("wait 0.1");
+        Assert.Equal(firstY, buttons[1].anchoredPosition.y);
+        Assert.True(Play.One<ScrollRect>("LevelList").content.sizeDelta.y < height);
     }
 
     [Fact]

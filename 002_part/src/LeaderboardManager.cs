@@ -189,9 +189,22 @@ public class LeaderboardManager : MonoBehaviour
                 string jsonWrapper = $"{{\"entries\":{www.downloadHandler.text}}}";
 
                 // JsonUtility needs a serializable class that it can map the JSON into.
-                LeaderboardList leaderboard = JsonUtility.FromJson<LeaderboardList>(jsonWrapper);
+                LeaderboardList leaderboard = null;
+                try
+                {
+                    leaderboard = JsonUtility.FromJson<LeaderboardList>(jsonWrapper);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError($"Leaderboard response could not be read: {e.Message}");
+                }
 
-                if (leaderboard.entries.Length == 0)
+                if (leaderboard == null || leaderboard.entries == null)
+                {
+                    ShowErrorPanel("Invalid response from the server.");
+                    statusText.text = "Failed to load scores.";
+                }
+                else if (leaderboard.entries.Length == 0)
                 {
                     statusText.text = "Leaderboard is empty. Be the first!";
                 }

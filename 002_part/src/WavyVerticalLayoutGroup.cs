@@ -468,8 +468,9 @@ public class WavyVerticalLayoutGroup : MonoBehaviour
     {
         if (childObject != null)
         {
-            // Destroy takes effect at the end of the frame; the relayout in LateUpdate runs after
-            // that, in the next frame.
+            // Destroy takes effect only at the end of the frame, after this frame's relayout in
+            // LateUpdate, so the child is detached first.
+            childObject.transform.SetParent(null);
             Destroy(childObject);
             RefreshLayout();
         }
@@ -482,7 +483,9 @@ public class WavyVerticalLayoutGroup : MonoBehaviour
             // Goes backwards so indices stay valid while children are being removed.
             for (int i = contentRect.childCount - 1; i >= 0; i--)
             {
-                Destroy(contentRect.GetChild(i).gameObject);
+                GameObject child = contentRect.GetChild(i).gameObject;
+                child.transform.SetParent(null);
+                Destroy(child);
             }
             RefreshLayout();
         }
