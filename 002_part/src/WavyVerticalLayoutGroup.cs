@@ -483,9 +483,7 @@ public class WavyVerticalLayoutGroup : MonoBehaviour
             // Goes backwards so indices stay valid while children are being removed.
             for (int i = contentRect.childCount - 1; i >= 0; i--)
             {
-                GameObject child = contentRect.GetChild(i).gameObject;
-                child.transform.SetParent(null);
-                Destroy(child);
+                RemoveChild(contentRect.GetChild(i).gameObject);
             }
             RefreshLayout();
         }
