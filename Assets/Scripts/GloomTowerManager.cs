@@ -254,14 +254,13 @@ public class GloomTowerManager : MonoBehaviour
         isGamePaused = true;
         currentWordText.text = "COMPLETE!";
 
-        int highestUnlocked = PlayerPrefs.GetInt("HighestLevelUnlocked", 0);
+        int highestUnlocked = PlayerPrefs.GetInt(LevelSelectManager.HIGHEST_LEVEL_UNLOCKED_KEY, 0);
         if (currentLevel >= highestUnlocked)
         {
-            PlayerPrefs.SetInt("HighestLevelUnlocked", currentLevel + 1);
+            PlayerPrefs.SetInt(LevelSelectManager.HIGHEST_LEVEL_UNLOCKED_KEY, currentLevel + 1);
             PlayerPrefs.Save();
         }
 
-        bool isFinalLevel = (currentLevel >= allStories.Count - 1);
         EndingScreen.Instance.ShowEnding(currentStory, currentStory.sentences);
     }
 
